@@ -173,8 +173,8 @@ public partial class ProxyHostDetail : ComponentBase
     {
         ProxyHostStatusDto.Online      => "sg-status-dot--online",
         ProxyHostStatusDto.Offline     => "sg-status-dot--offline",
-        ProxyHostStatusDto.ExpiringSSL => "sg-status-dot--expiring",
-        ProxyHostStatusDto.ExpiredSSL  => "sg-status-dot--expired",
+        ProxyHostStatusDto.ExpiringSoon => "sg-status-dot--expiring",
+        ProxyHostStatusDto.Expired     => "sg-status-dot--expired",
         ProxyHostStatusDto.Maintenance => "sg-status-dot--maintenance",
         _                              => "sg-status-dot--unknown",
     };
@@ -183,22 +183,22 @@ public partial class ProxyHostDetail : ComponentBase
     {
         ProxyHostStatusDto.Online      => "Online",
         ProxyHostStatusDto.Offline     => "Offline",
-        ProxyHostStatusDto.ExpiringSSL => "SSL expiring soon",
-        ProxyHostStatusDto.ExpiredSSL  => "SSL expired",
+        ProxyHostStatusDto.ExpiringSoon => "SSL expiring soon",
+        ProxyHostStatusDto.Expired     => "SSL expired",
         ProxyHostStatusDto.Maintenance => "Maintenance mode",
         _                              => "Unknown",
     };
 
     private static string TierBadgeClass(ProxyPrivacyTierDto t) => t switch
     {
-        ProxyPrivacyTierDto.Dev    => "sg-tier-badge--dev",
+        ProxyPrivacyTierDto.Development    => "sg-tier-badge--dev",
         ProxyPrivacyTierDto.Staging => "sg-tier-badge--staging",
         _                          => "sg-tier-badge--prod",
     };
 
     private static string TierLabel(ProxyPrivacyTierDto t) => t switch
     {
-        ProxyPrivacyTierDto.Dev    => "Dev",
+        ProxyPrivacyTierDto.Development    => "Dev",
         ProxyPrivacyTierDto.Staging => "Staging",
         _                          => "Production",
     };

@@ -538,21 +538,21 @@ public class ProxyHosts : ComponentBase
     // ── Tier helpers ────────────────────────────────────────────
     private static string TierBadgeClass(ProxyPrivacyTierDto t) => t switch
     {
-        ProxyPrivacyTierDto.Dev => "sg-tier-badge--dev",
+        ProxyPrivacyTierDto.Development => "sg-tier-badge--dev",
         ProxyPrivacyTierDto.Staging => "sg-tier-badge--staging",
         _ => "sg-tier-badge--prod",
     };
 
     private static string TierLabel(ProxyPrivacyTierDto t) => t switch
     {
-        ProxyPrivacyTierDto.Dev => "Dev",
+        ProxyPrivacyTierDto.Development => "Dev",
         ProxyPrivacyTierDto.Staging => "Staging",
         _ => "Prod",
     };
 
     private static string TierKey(ProxyPrivacyTierDto t) => t switch
     {
-        ProxyPrivacyTierDto.Dev => "dev",
+        ProxyPrivacyTierDto.Development => "dev",
         ProxyPrivacyTierDto.Staging => "staging",
         _ => "prod",
     };

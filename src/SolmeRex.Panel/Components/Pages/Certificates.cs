@@ -49,7 +49,7 @@ using SolmeRex.Panel.Core.Interfaces;
             __builder.AddAttribute(7, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder2) => {
                 __builder2.OpenComponent<global::Radzen.Blazor.RadzenStack>(8);
                 __builder2.AddAttribute(9, "Orientation", global::Radzen.Orientation.Horizontal);
-                __builder2.AddAttribute(10, "JustifyContent", global::Radzen.JustifyContent.Between);
+                __builder2.AddAttribute(10, "JustifyContent", global::Radzen.JustifyContent.SpaceBetween);
                 __builder2.AddAttribute(11, "AlignItems", global::Radzen.AlignItems.Center);
                 __builder2.AddAttribute(12, "Gap", "0.75rem");
                 __builder2.AddAttribute(13, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder3) => {
