@@ -45,7 +45,7 @@ public sealed class DatabaseSchemaUpdater
             BEGIN
                 IF NOT EXISTS (
                     SELECT 1 FROM information_schema.columns
-                    WHERE table_name = '{table.ToLower()}' AND column_name = '{column.ToLower()}'
+                    WHERE table_name = '{table}' AND column_name = '{column.ToLower()}'
                 ) THEN
                     ALTER TABLE "{table}" ADD COLUMN "{column}" {columnDef};
                 END IF;
