@@ -48,7 +48,7 @@ internal static class CertificateEndpoints
                 IsAutoRenew = req.IsAutoRenew,
             };
             var refusal = Issue(cert);
-            if (refusal is not null) return Results.BadRequest(refusal);
+            if (refusal is not null) return Results.Text(refusal, statusCode: StatusCodes.Status400BadRequest);
             db.Certificates.Add(cert);
             await db.SaveChangesAsync();
             db.Record(nameof(Certificate), cert.Id, cert.Name, "Create");
@@ -61,7 +61,7 @@ internal static class CertificateEndpoints
             var cert = await db.Certificates.FindAsync(id);
             if (cert is null) return Results.NotFound();
             var refusal = Issue(cert);
-            if (refusal is not null) return Results.BadRequest(refusal);
+            if (refusal is not null) return Results.Text(refusal, statusCode: StatusCodes.Status400BadRequest);
             cert.ModifiedAt = DateTime.UtcNow;
             db.Record(nameof(Certificate), cert.Id, cert.Name, "Renew");
             await db.SaveChangesAsync();

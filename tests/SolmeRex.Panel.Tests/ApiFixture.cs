@@ -1,8 +1,10 @@
 using Microsoft.AspNetCore.Mvc.Testing;
+using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 using Npgsql;
 using SilverSHELL.AMS.Models;
+using SolmeRex.Panel.Infrastructure.Data;
 
 namespace SolmeRex.Panel.Tests;
 
@@ -45,6 +47,14 @@ public sealed class ApiFixture : IDisposable
         return services.ConfigureHttpClientDefaults(http => http
             .ConfigurePrimaryHttpMessageHandler(() => _api.Server.CreateHandler())
             .ConfigureHttpClient(c => c.BaseAddress = _api.Server.BaseAddress));
+    }
+
+    /// <summary>Moves a certificate's expiry, as time passing would.</summary>
+    public async Task SetCertExpiry(int certId, DateTime expiresAt)
+    {
+        using var scope = Services.CreateScope();
+        var db = scope.ServiceProvider.GetRequiredService<SolmeRexDbContext>();
+        await db.Certificates.Where(c => c.Id == certId).ExecuteUpdateAsync(s => s.SetProperty(c => c.ExpiresAt, expiresAt));
     }
 
     public void Dispose() => _api.Dispose();

@@ -25,13 +25,6 @@ public class ApiTests(ApiFixture api)
         ForwardPort = h.ForwardPort, PrivacyTier = h.PrivacyTier, Enabled = h.Enabled, CertificateId = h.CertificateId,
     };
 
-    private async Task SetCertExpiry(int certId, DateTime expiresAt)
-    {
-        using var scope = api.Services.CreateScope();
-        var db = scope.ServiceProvider.GetRequiredService<SolmeRexDbContext>();
-        await db.Certificates.Where(c => c.Id == certId).ExecuteUpdateAsync(s => s.SetProperty(c => c.ExpiresAt, expiresAt));
-    }
-
     [Fact]
     public async Task Schema_bootstrap_runs_again_on_a_bootstrapped_database()
     {
@@ -68,14 +61,14 @@ public class ApiTests(ApiFixture api)
         Assert.True(host.CertValid);
         Assert.Equal("status", host.CertificateName);
 
-        await SetCertExpiry(cert.Id, DateTime.UtcNow.AddDays(10));
+        await api.SetCertExpiry(cert.Id, DateTime.UtcNow.AddDays(10));
         Assert.Equal(ProxyHostStatusDto.ExpiringSoon, (await _hosts.GetByIdAsync(host.Id))!.Status);
         var stats = await _hosts.GetStatsAsync();
         Assert.Equal(before.Total + 1, stats.Total);
         Assert.Equal(before.SslActive + 1, stats.SslActive);
         Assert.Equal(before.NeedsAttention + 1, stats.NeedsAttention);
 
-        await SetCertExpiry(cert.Id, DateTime.UtcNow.AddDays(-1));
+        await api.SetCertExpiry(cert.Id, DateTime.UtcNow.AddDays(-1));
         host = (await _hosts.GetByIdAsync(host.Id))!;
         Assert.Equal(ProxyHostStatusDto.Expired, host.Status);
         Assert.False(host.CertValid);
@@ -126,7 +119,7 @@ public class ApiTests(ApiFixture api)
             Assert.Contains("*.shop.example.com", x509.Extensions.OfType<X509SubjectAlternativeNameExtension>().Single().EnumerateDnsNames());
         }
 
-        await SetCertExpiry(cert.Id, DateTime.UtcNow.AddDays(5));
+        await api.SetCertExpiry(cert.Id, DateTime.UtcNow.AddDays(5));
         Assert.Equal(CertificateStatusDto.ExpiringSoon, (await _certs.GetByIdAsync(cert.Id))!.Status);
         var renewed = await _certs.RenewAsync(cert.Id);
         Assert.Equal(CertificateStatusDto.Valid, renewed.Status);

@@ -1036,6 +1036,7 @@ if (_showRequestDialog)
                 Detail   = cert.Name,
                 Duration = 3000
             });
+            await LoadAsync();
         }
         catch (Exception ex)
         {

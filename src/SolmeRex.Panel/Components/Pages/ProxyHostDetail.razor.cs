@@ -61,7 +61,7 @@ public partial class ProxyHostDetail : ComponentBase
     }
 
     private string CurrentSnapshot() =>
-        System.Text.Json.JsonSerializer.Serialize((_domains, _req));
+        System.Text.Json.JsonSerializer.Serialize((_domains, _req), new System.Text.Json.JsonSerializerOptions { IncludeFields = true });
 
     private bool _isDirty => CurrentSnapshot() != _snapshot;
 

@@ -24,7 +24,7 @@ public sealed class CertificateApiService : ICertificateService
     public async Task<CertificateDto> RequestAsync(CertificateCreateRequest request, CancellationToken ct = default)
     {
         var res = await _http.PostAsJsonAsync(Base, request, ct);
-        res.EnsureSuccessStatusCode();
+        if (!res.IsSuccessStatusCode) throw new HttpRequestException(await res.Content.ReadAsStringAsync(ct), null, res.StatusCode);
         return (await res.Content.ReadFromJsonAsync<CertificateDto>(ct))!;
     }
 

@@ -1,0 +1,69 @@
+using Bunit;
+using SolmeRex.Panel.Components.Pages;
+
+namespace SolmeRex.Panel.Tests;
+
+[Collection("api")]
+public class CertificatesPageTests(ApiFixture api) : PageTestContext(api)
+{
+    private IRenderedComponent<Certificates> RenderPage()
+    {
+        var cut = Render<Certificates>();
+        cut.WaitForAssertion(() => Assert.DoesNotContain("rz-progressbar-circular", cut.Markup));
+        return cut;
+    }
+
+    private static void AddDomain(IRenderedComponent<Certificates> cut, string domain)
+    {
+        cut.Find("input[placeholder^='app.example.com']").Input(domain);
+        cut.Find("input[placeholder^='app.example.com']").KeyDown("Enter");
+    }
+
+    private static void Submit(IRenderedComponent<Certificates> cut) =>
+        cut.FindAll("button").Last(b => b.TextContent.Contains("Request Certificate")).Click();
+
+    [Fact]
+    public async Task Request_dialog_refuses_no_domain_no_name_and_shows_the_cas_refusal()
+    {
+        var before = (await Certs.GetStatsAsync()).Total;
+        var cut = RenderPage();
+        Button(cut, "Request Certificate").Click();
+
+        Submit(cut);
+        Assert.Contains("Add at least one domain.", cut.Markup);
+        AddDomain(cut, "*.refused.test");
+        Submit(cut);
+        Assert.Contains("Name is required.", cut.Markup);
+
+        cut.Find("input[placeholder='e.g. app.example.com']").Change("refused");
+        Submit(cut);
+        cut.WaitForAssertion(() => Assert.Contains("wildcard names need the dns-01 challenge", cut.Markup));
+        Assert.Equal(before, (await Certs.GetStatsAsync()).Total);
+    }
+
+    [Fact]
+    public async Task Requests_renews_and_deletes_after_confirm()
+    {
+        var expiring = await Certs.RequestAsync(new() { Name = "page-expiring", DomainNames = ["page-expiring.example.test"] });
+        await Api.SetCertExpiry(expiring.Id, DateTime.UtcNow.AddDays(5));
+        var dialog = DialogHost();
+        var cut = RenderPage();
+        var row = (string domain) => cut.FindAll(".rz-data-row").Single(r => r.TextContent.Contains(domain));
+        Assert.Contains("5d", row("page-expiring").TextContent);
+
+        row("page-expiring").QuerySelector("button[title='Renew now']")!.Click();
+        cut.WaitForAssertion(() => Assert.Contains("90d", row("page-expiring").TextContent));
+
+        Button(cut, "Request Certificate").Click();
+        cut.Find("input[placeholder='e.g. app.example.com']").Change("page-cert");
+        AddDomain(cut, "page-cert.example.test");
+        Submit(cut);
+        cut.WaitForAssertion(() => Assert.Contains("90d", row("page-cert").TextContent));
+        Assert.Matches($@"^\s*{(await Certs.GetStatsAsync()).Total}\s+Total", cut.Find(".sg-stats-row").TextContent);
+
+        row("page-cert").QuerySelector("button[title='Delete']")!.Click();
+        Confirm(dialog, "Delete");
+        cut.WaitForAssertion(() => Assert.DoesNotContain("page-cert.example.test", cut.Markup));
+        Assert.DoesNotContain(await Certs.GetAllAsync(), c => c.Name == "page-cert");
+    }
+}

@@ -1,0 +1,70 @@
+using Bunit;
+using SolmeRex.Panel.Components.Pages;
+
+namespace SolmeRex.Panel.Tests;
+
+[Collection("api")]
+public class DetailPageTests(ApiFixture api) : PageTestContext(api)
+{
+    private IRenderedComponent<ProxyHostDetail> RenderHost(int id)
+    {
+        var cut = Render<ProxyHostDetail>(p => p.Add(d => d.Id, id));
+        cut.WaitForAssertion(() => Assert.DoesNotContain("rz-progressbar-circular", cut.Markup));
+        return cut;
+    }
+
+    [Fact]
+    public async Task Edits_are_saved_and_discarded()
+    {
+        var host = await NewHost("detail-edit.test");
+        var cut = RenderHost(host.Id);
+        Assert.DoesNotContain("Unsaved changes", cut.Markup);
+
+        var domain = cut.Find(".sg-domain-tags input");
+        domain.Input("www.detail-edit.test");
+        domain.KeyDown("Enter");
+        cut.Find(".sg-forward-row input:not([type='number'])").Change("10.9.9.9");
+        Assert.Contains("Unsaved changes", cut.Markup);
+        Button(cut, "Save Changes").Click();
+        cut.WaitForAssertion(() => Assert.DoesNotContain("Unsaved changes", cut.Markup));
+
+        var saved = await Hosts.GetByIdAsync(host.Id);
+        Assert.Equal(["detail-edit.test", "www.detail-edit.test"], saved!.DomainNames);
+        Assert.Equal("10.9.9.9", saved.ForwardHost);
+
+        cut.FindAll(".sg-domain-tag button")[1].Click();
+        Assert.Contains("Unsaved changes", cut.Markup);
+        Button(cut, "Discard").Click();
+        Assert.DoesNotContain("Unsaved changes", cut.Markup);
+        Assert.Equal(2, cut.FindAll(".sg-domain-tag").Count);
+    }
+
+    [Fact]
+    public async Task Enable_maintenance_and_delete_after_confirm()
+    {
+        var host = await NewHost("detail-actions.test");
+        var dialog = DialogHost();
+        var cut = RenderHost(host.Id);
+
+        Button(cut, "Disable").Click();
+        cut.WaitForAssertion(() => Assert.Contains("is <strong>disabled</strong>", cut.Markup));
+        Button(cut, "Enable").Click();
+        cut.WaitForAssertion(() => Assert.DoesNotContain("is <strong>disabled</strong>", cut.Markup));
+
+        Button(cut, "Maintenance").Click();
+        cut.WaitForAssertion(() => Assert.Contains("End Maintenance", cut.Markup));
+        Assert.True((await Hosts.GetByIdAsync(host.Id))!.MaintenanceModeEnabled);
+
+        cut.Find("button.rz-danger").Click();
+        Confirm(dialog, "Delete");
+        cut.WaitForAssertion(() => Assert.EndsWith("/proxy", CurrentUri));
+        Assert.Null(await Hosts.GetByIdAsync(host.Id));
+    }
+
+    [Fact]
+    public void An_unknown_id_shows_host_not_found()
+    {
+        var cut = RenderHost(int.MaxValue);
+        Assert.Contains("Host not found", cut.Markup);
+    }
+}

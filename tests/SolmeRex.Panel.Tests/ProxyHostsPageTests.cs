@@ -1,0 +1,69 @@
+using Bunit;
+using SolmeRex.Panel.Components.Pages;
+using SolmeRex.Shared.Dtos;
+
+namespace SolmeRex.Panel.Tests;
+
+[Collection("api")]
+public class ProxyHostsPageTests(ApiFixture api) : PageTestContext(api)
+{
+    private static string[] Rows(IRenderedComponent<ProxyHosts> cut) =>
+        cut.FindAll(".rz-data-row").Select(r => r.TextContent).ToArray();
+
+    [Fact]
+    public async Task Lists_hosts_with_stats_and_filters_by_search_tier_and_disabled()
+    {
+        var dev = await NewHost("list-dev.filter.test", ProxyPrivacyTierDto.Development);
+        await NewHost("list-prod.filter.test");
+        await Hosts.ToggleEnabledAsync(dev.Id);
+        var stats = await Hosts.GetStatsAsync();
+
+        var cut = Render<ProxyHosts>();
+        cut.WaitForAssertion(() => Assert.Contains(Rows(cut), r => r.Contains("list-dev")));
+        Assert.Contains($"{stats.Total} reverse proxy hosts — {stats.Online} online", cut.Markup);
+
+        cut.Find("input[placeholder='Search domains…']").Change("filter.test");
+        Assert.True(Rows(cut).Length == 2, string.Join("\n", Rows(cut)));
+
+        cut.FindAll(".rz-selectbar .rz-button").First(b => b.TextContent.Trim() == "Dev").Click();
+        Assert.Contains("list-dev", Assert.Single(Rows(cut)));
+
+        cut.FindAll(".rz-selectbar .rz-button").First(b => b.TextContent.Trim() == "All").Click();
+        cut.Find(".rz-chkbox-box").Click(); // untick "Show disabled"
+        Assert.Contains("list-prod", Assert.Single(Rows(cut)));
+    }
+
+    [Fact]
+    public async Task Row_buttons_toggle_enabled_delete_after_confirm_and_open_the_host()
+    {
+        var host = await NewHost("row-actions.test");
+        var dialog = DialogHost();
+        var cut = Render<ProxyHosts>();
+        cut.Find("input[placeholder='Search domains…']").Change("row-actions.test");
+        cut.WaitForAssertion(() => Assert.Single(Rows(cut)));
+
+        cut.Find("button[title='Disable']").Click();
+        cut.WaitForAssertion(() => Assert.NotNull(cut.Find("button[title='Enable']")));
+        Assert.False((await Hosts.GetByIdAsync(host.Id))!.Enabled);
+
+        cut.Find("button[title='Edit']").Click();
+        Assert.EndsWith($"/proxy/{host.Id}", CurrentUri);
+
+        cut.Find("button[title='Delete']").Click();
+        Confirm(dialog, "Cancel");
+        Assert.NotNull(await Hosts.GetByIdAsync(host.Id));
+
+        cut.Find("button[title='Delete']").Click();
+        Confirm(dialog, "Delete");
+        cut.WaitForAssertion(() => Assert.Empty(Rows(cut)));
+        Assert.Null(await Hosts.GetByIdAsync(host.Id));
+    }
+
+    [Fact]
+    public void Add_host_opens_the_wizard()
+    {
+        var cut = Render<ProxyHosts>();
+        cut.WaitForAssertion(() => Button(cut, "Add Host").Click());
+        Assert.EndsWith("/proxy/new", CurrentUri);
+    }
+}
