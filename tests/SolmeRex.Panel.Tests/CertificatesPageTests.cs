@@ -19,8 +19,8 @@ public class CertificatesPageTests(ApiFixture api) : PageTestContext(api)
         cut.Find("input[placeholder^='app.example.com']").KeyDown("Enter");
     }
 
-    private static void Submit(IRenderedComponent<Certificates> cut) =>
-        cut.FindAll("button").Last(b => b.TextContent.Contains("Request Certificate")).Click();
+    private static Task Submit(IRenderedComponent<Certificates> cut) =>
+        cut.FindAll("button").Last(b => b.TextContent.Contains("Request Certificate")).ClickAsync(new());
 
     [Fact]
     public async Task Request_dialog_refuses_no_domain_no_name_and_shows_the_cas_refusal()
@@ -29,14 +29,14 @@ public class CertificatesPageTests(ApiFixture api) : PageTestContext(api)
         var cut = RenderPage();
         Button(cut, "Request Certificate").Click();
 
-        Submit(cut);
+        await Submit(cut);
         Assert.Contains("Add at least one domain.", cut.Markup);
         AddDomain(cut, "*.refused.test");
-        Submit(cut);
+        await Submit(cut);
         Assert.Contains("Name is required.", cut.Markup);
 
-        cut.Find("input[placeholder='e.g. app.example.com']").Change("refused");
-        Submit(cut);
+        await cut.Find("input[placeholder='e.g. app.example.com']").ChangeAsync(new() { Value = "refused" });
+        await Submit(cut);
         cut.WaitForAssertion(() => Assert.Contains("wildcard names need the dns-01 challenge", cut.Markup));
         Assert.Equal(before, (await Certs.GetStatsAsync()).Total);
     }
@@ -51,13 +51,13 @@ public class CertificatesPageTests(ApiFixture api) : PageTestContext(api)
         var row = (string domain) => cut.FindAll(".rz-data-row").Single(r => r.TextContent.Contains(domain));
         Assert.Contains("5d", row("page-expiring").TextContent);
 
-        row("page-expiring").QuerySelector("button[title='Renew now']")!.Click();
+        await row("page-expiring").QuerySelector("button[title='Renew now']")!.ClickAsync(new());
         cut.WaitForAssertion(() => Assert.Contains("90d", row("page-expiring").TextContent));
 
         Button(cut, "Request Certificate").Click();
-        cut.Find("input[placeholder='e.g. app.example.com']").Change("page-cert");
+        await cut.Find("input[placeholder='e.g. app.example.com']").ChangeAsync(new() { Value = "page-cert" });
         AddDomain(cut, "page-cert.example.test");
-        Submit(cut);
+        await Submit(cut);
         cut.WaitForAssertion(() => Assert.Contains("90d", row("page-cert").TextContent));
         Assert.Matches($@"^\s*{(await Certs.GetStatsAsync()).Total}\s+Total", cut.Find(".sg-stats-row").TextContent);
 

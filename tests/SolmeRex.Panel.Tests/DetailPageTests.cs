@@ -25,7 +25,7 @@ public class DetailPageTests(ApiFixture api) : PageTestContext(api)
         domain.KeyDown("Enter");
         cut.Find(".sg-forward-row input:not([type='number'])").Change("10.9.9.9");
         Assert.Contains("Unsaved changes", cut.Markup);
-        Button(cut, "Save Changes").Click();
+        await Button(cut, "Save Changes").ClickAsync(new());
         cut.WaitForAssertion(() => Assert.DoesNotContain("Unsaved changes", cut.Markup));
 
         var saved = await Hosts.GetByIdAsync(host.Id);
@@ -46,12 +46,12 @@ public class DetailPageTests(ApiFixture api) : PageTestContext(api)
         var dialog = DialogHost();
         var cut = RenderHost(host.Id);
 
-        Button(cut, "Disable").Click();
+        await Button(cut, "Disable").ClickAsync(new());
         cut.WaitForAssertion(() => Assert.Contains("is <strong>disabled</strong>", cut.Markup));
-        Button(cut, "Enable").Click();
+        await Button(cut, "Enable").ClickAsync(new());
         cut.WaitForAssertion(() => Assert.DoesNotContain("is <strong>disabled</strong>", cut.Markup));
 
-        Button(cut, "Maintenance").Click();
+        await Button(cut, "Maintenance").ClickAsync(new());
         cut.WaitForAssertion(() => Assert.Contains("End Maintenance", cut.Markup));
         Assert.True((await Hosts.GetByIdAsync(host.Id))!.MaintenanceModeEnabled);
 
@@ -59,6 +59,26 @@ public class DetailPageTests(ApiFixture api) : PageTestContext(api)
         Confirm(dialog, "Delete");
         cut.WaitForAssertion(() => Assert.EndsWith("/proxy", CurrentUri));
         Assert.Null(await Hosts.GetByIdAsync(host.Id));
+    }
+
+    [Fact]
+    public async Task A_picked_certificate_is_saved_on_the_host()
+    {
+        var cert = await Certs.RequestAsync(new() { Name = "picked-cert", DomainNames = ["picked.example.test"] });
+        var host = await NewHost("picked.example.test");
+        var cut = RenderHost(host.Id);
+        Assert.Contains("No certificate assigned", cut.Markup);
+
+        await Button(cut, "Assign Certificate").ClickAsync(new());
+        await cut.Find(".rz-dropdown").ClickAsync(new());
+        cut.WaitForAssertion(() => cut.FindAll(".rz-dropdown-item").First(i => i.TextContent.Contains("picked-cert")).Click());
+        await Button(cut, "Save Changes").ClickAsync(new());
+
+        cut.WaitForAssertion(() => Assert.Contains("Change Certificate", cut.Markup));
+        Assert.DoesNotContain("No certificate assigned", cut.Markup);
+        var saved = await Hosts.GetByIdAsync(host.Id);
+        Assert.Equal(cert.Id, saved!.CertificateId);
+        Assert.True(saved.CertValid);
     }
 
     [Fact]

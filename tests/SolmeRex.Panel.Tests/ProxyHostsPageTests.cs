@@ -22,15 +22,15 @@ public class ProxyHostsPageTests(ApiFixture api) : PageTestContext(api)
         cut.WaitForAssertion(() => Assert.Contains(Rows(cut), r => r.Contains("list-dev")));
         Assert.Contains($"{stats.Total} reverse proxy hosts — {stats.Online} online", cut.Markup);
 
-        cut.Find("input[placeholder='Search domains…']").Change("filter.test");
-        Assert.True(Rows(cut).Length == 2, string.Join("\n", Rows(cut)));
+        await cut.Find("input[placeholder='Search domains…']").ChangeAsync(new() { Value = "filter.test" });
+        cut.WaitForAssertion(() => Assert.Equal(2, Rows(cut).Length));
 
-        cut.FindAll(".rz-selectbar .rz-button").First(b => b.TextContent.Trim() == "Dev").Click();
-        Assert.Contains("list-dev", Assert.Single(Rows(cut)));
+        await cut.FindAll(".rz-selectbar .rz-button").First(b => b.TextContent.Trim() == "Dev").ClickAsync(new());
+        cut.WaitForAssertion(() => Assert.Contains("list-dev", Assert.Single(Rows(cut))));
 
-        cut.FindAll(".rz-selectbar .rz-button").First(b => b.TextContent.Trim() == "All").Click();
-        cut.Find(".rz-chkbox-box").Click(); // untick "Show disabled"
-        Assert.Contains("list-prod", Assert.Single(Rows(cut)));
+        await cut.FindAll(".rz-selectbar .rz-button").First(b => b.TextContent.Trim() == "All").ClickAsync(new());
+        await cut.Find(".rz-chkbox-box").ClickAsync(new()); // untick "Show disabled"
+        cut.WaitForAssertion(() => Assert.Contains("list-prod", Assert.Single(Rows(cut))));
     }
 
     [Fact]
@@ -39,11 +39,11 @@ public class ProxyHostsPageTests(ApiFixture api) : PageTestContext(api)
         var host = await NewHost("row-actions.test");
         var dialog = DialogHost();
         var cut = Render<ProxyHosts>();
-        cut.Find("input[placeholder='Search domains…']").Change("row-actions.test");
+        await cut.Find("input[placeholder='Search domains…']").ChangeAsync(new() { Value = "row-actions.test" });
         cut.WaitForAssertion(() => Assert.Single(Rows(cut)));
 
-        cut.Find("button[title='Disable']").Click();
-        cut.WaitForAssertion(() => Assert.NotNull(cut.Find("button[title='Enable']")));
+        await cut.Find("button[title='Disable']").ClickAsync(new());
+        cut.WaitForElement("button[title='Enable']");
         Assert.False((await Hosts.GetByIdAsync(host.Id))!.Enabled);
 
         cut.Find("button[title='Edit']").Click();

@@ -41,7 +41,7 @@ public class WizardPageTests(ApiFixture api) : PageTestContext(api)
         Button(cut, "Continue").Click();
         Assert.Contains("http://10.0.0.7:5000", cut.Markup);
 
-        Button(cut, "Create Host").Click();
+        await Button(cut, "Create Host").ClickAsync(new());
         cut.WaitForAssertion(() => Assert.Matches(@"/proxy/\d+$", CurrentUri));
         var host = await Hosts.GetByIdAsync(int.Parse(CurrentUri.Split('/').Last()));
         Assert.Equal(["wizard.example.test"], host!.DomainNames);

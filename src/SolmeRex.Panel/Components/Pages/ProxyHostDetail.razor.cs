@@ -22,6 +22,7 @@ public partial class ProxyHostDetail : ComponentBase
     private string _domainInput = string.Empty;
     private string _snapshot = string.Empty;
     private ElementReference _domainInputRef;
+    private List<CertificateDto>? _certOptions;
 
     protected override async Task OnInitializedAsync() => await LoadAsync();
 
@@ -126,6 +127,8 @@ public partial class ProxyHostDetail : ComponentBase
         if (_req.AccessListId is not null) _req.AccessListId = null;
     }
 
+    private async Task PickCertificate() => _certOptions = await CertSvc.GetAllAsync();
+
     private async Task ConfirmDelete()
     {
         var ok = await DialogSvc.Confirm(
@@ -207,4 +210,5 @@ public partial class ProxyHostDetail : ComponentBase
     [Inject] private DialogService DialogSvc { get; set; } = null!;
     [Inject] private NavigationManager Nav { get; set; } = null!;
     [Inject] private IProxyHostService ProxyHostSvc { get; set; } = null!;
+    [Inject] private ICertificateService CertSvc { get; set; } = null!;
 }
