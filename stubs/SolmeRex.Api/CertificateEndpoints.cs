@@ -106,7 +106,7 @@ internal static class CertificateEndpoints
         return null;
     }
 
-    private static CertificateDto ToDto(Certificate c)
+    internal static CertificateDto ToDto(Certificate c)
     {
         var now = DateTime.UtcNow;
         return new CertificateDto

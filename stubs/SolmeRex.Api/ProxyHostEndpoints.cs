@@ -113,8 +113,7 @@ internal static class ProxyHostEndpoints
 
     private static ProxyHostDto ToDto(ProxyHost h)
     {
-        var expires = h.Certificate?.ExpiresAt;
-        var now = DateTime.UtcNow;
+        var cert = h.Certificate is null ? null : CertificateEndpoints.ToDto(h.Certificate);
         return new ProxyHostDto
         {
             Id = h.Id,
@@ -127,8 +126,8 @@ internal static class ProxyHostEndpoints
             SslForced = h.SslForced,
             CertificateId = h.CertificateId,
             CertificateName = h.Certificate?.Name,
-            CertValid = expires > now,
-            CertExpiresAt = expires,
+            CertValid = cert?.Status is CertificateStatusDto.Valid or CertificateStatusDto.ExpiringSoon,
+            CertExpiresAt = cert?.ExpiresAt,
             RateLimitEnabled = h.RateLimitEnabled,
             TrafficGateEnabled = h.TrafficGateEnabled,
             MaintenanceModeEnabled = h.MaintenanceModeEnabled,
@@ -138,8 +137,8 @@ internal static class ProxyHostEndpoints
             AccessListId = h.AccessListId,
             Status = h.MaintenanceModeEnabled ? ProxyHostStatusDto.Maintenance
                 : !h.Enabled ? ProxyHostStatusDto.Offline
-                : expires <= now ? ProxyHostStatusDto.Expired
-                : expires <= now.AddDays(30) ? ProxyHostStatusDto.ExpiringSoon
+                : cert?.Status == CertificateStatusDto.Expired ? ProxyHostStatusDto.Expired
+                : cert?.Status == CertificateStatusDto.ExpiringSoon ? ProxyHostStatusDto.ExpiringSoon
                 : ProxyHostStatusDto.Online,
             CreatedAt = h.CreatedAt,
             ModifiedAt = h.ModifiedAt,
