@@ -4,7 +4,9 @@ using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 using Npgsql;
 using SilverSHELL.AMS.Models;
+using SolmeRex.Panel.Core.Interfaces;
 using SolmeRex.Panel.Infrastructure.Data;
+using SolmeRex.Shared.Dtos;
 
 namespace SolmeRex.Panel.Tests;
 
@@ -48,6 +50,12 @@ public sealed class ApiFixture : IDisposable
             .ConfigurePrimaryHttpMessageHandler(() => _api.Server.CreateHandler())
             .ConfigureHttpClient(c => c.BaseAddress = _api.Server.BaseAddress));
     }
+
+    public Task<ProxyHostDto> NewHost(string domain, ProxyPrivacyTierDto tier = ProxyPrivacyTierDto.Production) =>
+        Services.GetRequiredService<IProxyHostService>().CreateAsync(new ProxyHostCreateRequest
+        {
+            DomainNames = [domain], ForwardHost = "127.0.0.1", ForwardPort = 8080, PrivacyTier = tier,
+        });
 
     /// <summary>Moves a certificate's expiry, as time passing would.</summary>
     public async Task SetCertExpiry(int certId, DateTime expiresAt)

@@ -14,11 +14,6 @@ public class ApiTests(ApiFixture api)
     private readonly IProxyHostService _hosts = api.Services.GetRequiredService<IProxyHostService>();
     private readonly ICertificateService _certs = api.Services.GetRequiredService<ICertificateService>();
 
-    private Task<ProxyHostDto> NewHost(string domain) => _hosts.CreateAsync(new ProxyHostCreateRequest
-    {
-        DomainNames = [domain], ForwardHost = "127.0.0.1", ForwardPort = 8080,
-    });
-
     private static ProxyHostUpdateRequest Edit(ProxyHostDto h) => new()
     {
         DomainNames = h.DomainNames, ForwardScheme = h.ForwardScheme, ForwardHost = h.ForwardHost,
@@ -45,7 +40,7 @@ public class ApiTests(ApiFixture api)
     public async Task Host_status_and_stats_follow_maintenance_enabled_and_certificate_expiry()
     {
         var before = await _hosts.GetStatsAsync();
-        var host = await NewHost("status.example.com");
+        var host = await api.NewHost("status.example.com");
         Assert.Equal(ProxyHostStatusDto.Online, host.Status);
 
         Assert.Equal(ProxyHostStatusDto.Maintenance, (await _hosts.ToggleMaintenanceAsync(host.Id)).Status);
@@ -78,7 +73,7 @@ public class ApiTests(ApiFixture api)
     [Fact]
     public async Task Update_without_advanced_config_keeps_the_stored_one()
     {
-        var host = await NewHost("advanced.example.com");
+        var host = await api.NewHost("advanced.example.com");
         var edit = Edit(host);
         edit.AdvancedConfig = "proxy_read_timeout 300s;";
         await _hosts.UpdateAsync(host.Id, edit);
@@ -137,7 +132,7 @@ public class ApiTests(ApiFixture api)
     public async Task Deleting_a_certificate_in_use_clears_it_from_its_hosts_and_is_recorded()
     {
         var cert = await _certs.RequestAsync(new CertificateCreateRequest { Name = "used", DomainNames = ["used.example.com"] });
-        var host = await NewHost("used.example.com");
+        var host = await api.NewHost("used.example.com");
         var edit = Edit(host);
         edit.CertificateId = cert.Id;
         await _hosts.UpdateAsync(host.Id, edit);

@@ -6,13 +6,6 @@ namespace SolmeRex.Panel.Tests;
 [Collection("api")]
 public class CertificatesPageTests(ApiFixture api) : PageTestContext(api)
 {
-    private IRenderedComponent<Certificates> RenderPage()
-    {
-        var cut = Render<Certificates>();
-        cut.WaitForAssertion(() => Assert.DoesNotContain("rz-progressbar-circular", cut.Markup));
-        return cut;
-    }
-
     private static void AddDomain(IRenderedComponent<Certificates> cut, string domain)
     {
         cut.Find("input[placeholder^='app.example.com']").Input(domain);
@@ -26,7 +19,7 @@ public class CertificatesPageTests(ApiFixture api) : PageTestContext(api)
     public async Task Request_dialog_refuses_no_domain_no_name_and_shows_the_cas_refusal()
     {
         var before = (await Certs.GetStatsAsync()).Total;
-        var cut = RenderPage();
+        var cut = RenderLoaded<Certificates>();
         Button(cut, "Request Certificate").Click();
 
         await Submit(cut);
@@ -47,7 +40,7 @@ public class CertificatesPageTests(ApiFixture api) : PageTestContext(api)
         var expiring = await Certs.RequestAsync(new() { Name = "page-expiring", DomainNames = ["page-expiring.example.test"] });
         await Api.SetCertExpiry(expiring.Id, DateTime.UtcNow.AddDays(5));
         var dialog = DialogHost();
-        var cut = RenderPage();
+        var cut = RenderLoaded<Certificates>();
         var row = (string domain) => cut.FindAll(".rz-data-row").Single(r => r.TextContent.Contains(domain));
         Assert.Contains("5d", row("page-expiring").TextContent);
 

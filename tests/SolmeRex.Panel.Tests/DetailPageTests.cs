@@ -6,17 +6,12 @@ namespace SolmeRex.Panel.Tests;
 [Collection("api")]
 public class DetailPageTests(ApiFixture api) : PageTestContext(api)
 {
-    private IRenderedComponent<ProxyHostDetail> RenderHost(int id)
-    {
-        var cut = Render<ProxyHostDetail>(p => p.Add(d => d.Id, id));
-        cut.WaitForAssertion(() => Assert.DoesNotContain("rz-progressbar-circular", cut.Markup));
-        return cut;
-    }
+    private IRenderedComponent<ProxyHostDetail> RenderHost(int id) => RenderLoaded<ProxyHostDetail>(p => p.Add(d => d.Id, id));
 
     [Fact]
     public async Task Edits_are_saved_and_discarded()
     {
-        var host = await NewHost("detail-edit.test");
+        var host = await Api.NewHost("detail-edit.test");
         var cut = RenderHost(host.Id);
         Assert.DoesNotContain("Unsaved changes", cut.Markup);
 
@@ -42,7 +37,7 @@ public class DetailPageTests(ApiFixture api) : PageTestContext(api)
     [Fact]
     public async Task Enable_maintenance_and_delete_after_confirm()
     {
-        var host = await NewHost("detail-actions.test");
+        var host = await Api.NewHost("detail-actions.test");
         var dialog = DialogHost();
         var cut = RenderHost(host.Id);
 
@@ -65,7 +60,7 @@ public class DetailPageTests(ApiFixture api) : PageTestContext(api)
     public async Task A_picked_certificate_is_saved_on_the_host()
     {
         var cert = await Certs.RequestAsync(new() { Name = "picked-cert", DomainNames = ["picked.example.test"] });
-        var host = await NewHost("picked.example.test");
+        var host = await Api.NewHost("picked.example.test");
         var cut = RenderHost(host.Id);
         Assert.Contains("No certificate assigned", cut.Markup);
 

@@ -18,13 +18,6 @@ public class ListPageTests(ApiFixture api) : PageTestContext(api)
         return db;
     }
 
-    private IRenderedComponent<TPage> RenderLoaded<TPage>() where TPage : Microsoft.AspNetCore.Components.IComponent
-    {
-        var cut = Render<TPage>();
-        cut.WaitForAssertion(() => Assert.DoesNotContain("rz-progressbar-circular", cut.Markup));
-        return cut;
-    }
-
     [Fact]
     public async Task Streams_lists_stream_proxies_or_its_empty_state()
     {
@@ -64,7 +57,7 @@ public class ListPageTests(ApiFixture api) : PageTestContext(api)
         await EmptyTable<AuditLog>();
         Assert.Contains("No activity yet", RenderLoaded<ActivityLog>().Markup);
 
-        var host = await NewHost("activity.test");
+        var host = await Api.NewHost("activity.test");
         await Hosts.ToggleEnabledAsync(host.Id);
         var rows = RenderLoaded<ActivityLog>().FindAll(".rz-data-row").Select(r => r.TextContent).ToList();
         Assert.Equal(2, rows.Count);

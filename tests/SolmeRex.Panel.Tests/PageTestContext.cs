@@ -5,7 +5,6 @@ using Microsoft.Extensions.DependencyInjection;
 using Radzen;
 using Radzen.Blazor;
 using SolmeRex.Panel.Core.Interfaces;
-using SolmeRex.Shared.Dtos;
 
 namespace SolmeRex.Panel.Tests;
 
@@ -27,8 +26,14 @@ public abstract class PageTestContext : BunitContext
     protected ICertificateService Certs => Api.Services.GetRequiredService<ICertificateService>();
     protected string CurrentUri => Services.GetRequiredService<NavigationManager>().Uri;
 
-    protected Task<ProxyHostDto> NewHost(string domain, ProxyPrivacyTierDto tier = ProxyPrivacyTierDto.Production) =>
-        Hosts.CreateAsync(new ProxyHostCreateRequest { DomainNames = [domain], ForwardHost = "127.0.0.1", ForwardPort = 8080, PrivacyTier = tier });
+    /// <summary>Renders a page and waits until it has loaded (its spinner is gone).</summary>
+    protected IRenderedComponent<TPage> RenderLoaded<TPage>(Action<ComponentParameterCollectionBuilder<TPage>>? parameters = null)
+        where TPage : IComponent
+    {
+        var cut = Render(parameters);
+        cut.WaitForAssertion(() => Assert.DoesNotContain("rz-progressbar-circular", cut.Markup));
+        return cut;
+    }
 
     protected static IElement Button<T>(IRenderedComponent<T> cut, string text) where T : IComponent =>
         cut.FindAll("button").First(b => b.TextContent.Contains(text, StringComparison.OrdinalIgnoreCase));

@@ -13,8 +13,8 @@ public class ProxyHostsPageTests(ApiFixture api) : PageTestContext(api)
     [Fact]
     public async Task Lists_hosts_with_stats_and_filters_by_search_tier_and_disabled()
     {
-        var dev = await NewHost("list-dev.filter.test", ProxyPrivacyTierDto.Development);
-        await NewHost("list-prod.filter.test");
+        var dev = await Api.NewHost("list-dev.filter.test", ProxyPrivacyTierDto.Development);
+        await Api.NewHost("list-prod.filter.test");
         await Hosts.ToggleEnabledAsync(dev.Id);
         var stats = await Hosts.GetStatsAsync();
 
@@ -36,7 +36,7 @@ public class ProxyHostsPageTests(ApiFixture api) : PageTestContext(api)
     [Fact]
     public async Task Row_buttons_toggle_enabled_delete_after_confirm_and_open_the_host()
     {
-        var host = await NewHost("row-actions.test");
+        var host = await Api.NewHost("row-actions.test");
         var dialog = DialogHost();
         var cut = Render<ProxyHosts>();
         await cut.Find("input[placeholder='Search domains…']").ChangeAsync(new() { Value = "row-actions.test" });
