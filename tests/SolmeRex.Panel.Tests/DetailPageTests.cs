@@ -77,6 +77,17 @@ public class DetailPageTests(ApiFixture api) : PageTestContext(api)
     }
 
     [Fact]
+    public async Task Another_id_loads_that_host()
+    {
+        var first = await Api.NewHost("detail-first.test");
+        var second = await Api.NewHost("detail-second.test");
+        var cut = RenderHost(first.Id);
+        cut.Render(p => p.Add(d => d.Id, second.Id));
+        cut.WaitForAssertion(() => Assert.Contains("detail-second.test", cut.Markup));
+        Assert.DoesNotContain("detail-first.test", cut.Markup);
+    }
+
+    [Fact]
     public void An_unknown_id_shows_host_not_found()
     {
         var cut = RenderHost(int.MaxValue);

@@ -24,7 +24,7 @@ public partial class ProxyHostDetail : ComponentBase
     private ElementReference _domainInputRef;
     private List<CertificateDto>? _certOptions;
 
-    protected override async Task OnInitializedAsync() => await LoadAsync();
+    protected override async Task OnParametersSetAsync() => await LoadAsync();
 
     private async Task LoadAsync()
     {
