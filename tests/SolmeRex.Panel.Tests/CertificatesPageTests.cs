@@ -59,4 +59,18 @@ public class CertificatesPageTests(ApiFixture api) : PageTestContext(api)
         cut.WaitForAssertion(() => Assert.DoesNotContain("page-cert.example.test", cut.Markup));
         Assert.DoesNotContain(await Certs.GetAllAsync(), c => c.Name == "page-cert");
     }
+
+    [Fact]
+    public async Task A_failed_delete_is_reported_and_keeps_the_row()
+    {
+        var cert = await Certs.RequestAsync(new() { Name = "page-gone", DomainNames = ["page-gone.example.test"] });
+        var dialog = DialogHost();
+        var cut = RenderLoaded<Certificates>();
+        await Certs.DeleteAsync(cert.Id);
+
+        cut.FindAll(".rz-data-row").Single(r => r.TextContent.Contains("page-gone")).QuerySelector("button[title='Delete']")!.Click();
+        Confirm(dialog, "Delete");
+        cut.WaitForAssertion(() => Assert.Contains(Notifications, m => m.Summary == "Delete failed"));
+        Assert.Contains("page-gone.example.test", cut.Markup);
+    }
 }

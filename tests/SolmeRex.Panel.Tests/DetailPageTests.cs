@@ -88,6 +88,20 @@ public class DetailPageTests(ApiFixture api) : PageTestContext(api)
     }
 
     [Fact]
+    public async Task A_failed_delete_is_reported_and_stays_on_the_host()
+    {
+        var host = await Api.NewHost("detail-gone.test");
+        var dialog = DialogHost();
+        var cut = RenderHost(host.Id);
+        await Hosts.DeleteAsync(host.Id);
+
+        cut.Find("button.rz-danger").Click();
+        Confirm(dialog, "Delete");
+        cut.WaitForAssertion(() => Assert.Contains(Notifications, m => m.Summary == "Delete failed"));
+        Assert.DoesNotContain("/proxy", CurrentUri);
+    }
+
+    [Fact]
     public void An_unknown_id_shows_host_not_found()
     {
         var cut = RenderHost(int.MaxValue);

@@ -25,6 +25,7 @@ public abstract class PageTestContext : BunitContext
     protected IProxyHostService Hosts => Api.Services.GetRequiredService<IProxyHostService>();
     protected ICertificateService Certs => Api.Services.GetRequiredService<ICertificateService>();
     protected string CurrentUri => Services.GetRequiredService<NavigationManager>().Uri;
+    protected IEnumerable<NotificationMessage> Notifications => Services.GetRequiredService<NotificationService>().Messages;
 
     /// <summary>Renders a page and waits until it has loaded (its spinner is gone).</summary>
     protected IRenderedComponent<TPage> RenderLoaded<TPage>(Action<ComponentParameterCollectionBuilder<TPage>>? parameters = null)

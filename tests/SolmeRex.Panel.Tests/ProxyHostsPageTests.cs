@@ -60,6 +60,22 @@ public class ProxyHostsPageTests(ApiFixture api) : PageTestContext(api)
     }
 
     [Fact]
+    public async Task A_failed_delete_is_reported_and_keeps_the_row()
+    {
+        var host = await Api.NewHost("row-gone.test");
+        var dialog = DialogHost();
+        var cut = Render<ProxyHosts>();
+        await cut.Find("input[placeholder='Search domains…']").ChangeAsync(new() { Value = "row-gone.test" });
+        cut.WaitForAssertion(() => Assert.Single(Rows(cut)));
+        await Hosts.DeleteAsync(host.Id);
+
+        cut.Find("button[title='Delete']").Click();
+        Confirm(dialog, "Delete");
+        cut.WaitForAssertion(() => Assert.Contains(Notifications, m => m.Summary == "Delete failed"));
+        Assert.Single(Rows(cut));
+    }
+
+    [Fact]
     public void Add_host_opens_the_wizard()
     {
         var cut = Render<ProxyHosts>();

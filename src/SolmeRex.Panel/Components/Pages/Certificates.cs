@@ -1061,7 +1061,18 @@ if (_showRequestDialog)
 
         if (confirmed == true)
         {
-            await CertSvc.DeleteAsync(cert.Id);
+            try { await CertSvc.DeleteAsync(cert.Id); }
+            catch (Exception ex)
+            {
+                NotifySvc.Notify(new NotificationMessage
+                {
+                    Severity = NotificationSeverity.Error,
+                    Summary  = "Delete failed",
+                    Detail   = ex.Message,
+                    Duration = 3000
+                });
+                return;
+            }
             _certs.RemoveAll(c => c.Id == cert.Id);
             NotifySvc.Notify(new NotificationMessage
             {

@@ -137,7 +137,18 @@ public partial class ProxyHostDetail : ComponentBase
             new ConfirmOptions { OkButtonText = "Delete", CancelButtonText = "Cancel", CloseDialogOnEsc = true });
         if (ok == true)
         {
-            await ProxyHostSvc.DeleteAsync(Id);
+            try { await ProxyHostSvc.DeleteAsync(Id); }
+            catch (Exception ex)
+            {
+                NotifySvc.Notify(new NotificationMessage
+                {
+                    Severity = NotificationSeverity.Error,
+                    Summary  = "Delete failed",
+                    Detail   = ex.Message,
+                    Duration = 3000,
+                });
+                return;
+            }
             NotifySvc.Notify(new NotificationMessage
             {
                 Severity = NotificationSeverity.Success,

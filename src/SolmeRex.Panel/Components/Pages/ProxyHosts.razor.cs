@@ -506,7 +506,12 @@ public class ProxyHosts : ComponentBase
 
         if (confirmed == true)
         {
-            await ProxyHostSvc.DeleteAsync(h.Id);
+            try { await ProxyHostSvc.DeleteAsync(h.Id); }
+            catch (Exception ex)
+            {
+                NotifySvc.Notify(NotificationSeverity.Error, "Delete failed", ex.Message, duration: 3000);
+                return;
+            }
             _hosts.RemoveAll(x => x.Id == h.Id);
             FilterHosts();
             NotifySvc.Notify(NotificationSeverity.Success, "Deleted",
