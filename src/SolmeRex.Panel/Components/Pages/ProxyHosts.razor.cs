@@ -514,6 +514,7 @@ public class ProxyHosts : ComponentBase
             }
             _hosts.RemoveAll(x => x.Id == h.Id);
             FilterHosts();
+            _stats = await ProxyHostSvc.GetStatsAsync();
             NotifySvc.Notify(NotificationSeverity.Success, "Deleted",
                 $"{h.DomainNames.FirstOrDefault()} removed.", duration: 3000);
         }
