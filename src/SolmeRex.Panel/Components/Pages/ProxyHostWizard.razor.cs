@@ -33,7 +33,7 @@ namespace SolmeRex.Panel.Components.Pages
         private ElementReference _domainInputRef;
 
         // Step 1 — privacy tier
-        private SolmeRex.Shared.Dtos.ProxyPrivacyTierDto _tier = SolmeRex.Shared.Dtos.ProxyPrivacyTierDto.Production;
+        private ProxyPrivacyTierDto _tier = ProxyPrivacyTierDto.Production;
 
         // Step 2 — service preset
         private string _preset = "none";
@@ -126,18 +126,18 @@ namespace SolmeRex.Panel.Components.Pages
 
         // ── helpers ────────────────────────────────────────────────────────
 
-        private static string TierBadgeClass(SolmeRex.Shared.Dtos.ProxyPrivacyTierDto t) => t switch
+        private static string TierBadgeClass(ProxyPrivacyTierDto t) => t switch
         {
-            SolmeRex.Shared.Dtos.ProxyPrivacyTierDto.Development => "sg-tier-badge--dev",
-            SolmeRex.Shared.Dtos.ProxyPrivacyTierDto.Staging     => "sg-tier-badge--staging",
-            _                                                        => "sg-tier-badge--prod",
+            ProxyPrivacyTierDto.Development => "sg-tier-badge--dev",
+            ProxyPrivacyTierDto.Staging     => "sg-tier-badge--staging",
+            _                               => "sg-tier-badge--prod",
         };
 
-        private static string TierLabel(SolmeRex.Shared.Dtos.ProxyPrivacyTierDto t) => t switch
+        private static string TierLabel(ProxyPrivacyTierDto t) => t switch
         {
-            SolmeRex.Shared.Dtos.ProxyPrivacyTierDto.Development => "Dev",
-            SolmeRex.Shared.Dtos.ProxyPrivacyTierDto.Staging     => "Staging",
-            _                                                        => "Production",
+            ProxyPrivacyTierDto.Development => "Dev",
+            ProxyPrivacyTierDto.Staging     => "Staging",
+            _                               => "Production",
         };
 
         // ── create ─────────────────────────────────────────────────────────
@@ -395,7 +395,7 @@ namespace SolmeRex.Panel.Components.Pages
             builder.OpenElement(1, "div");
             builder.AddAttribute(2, "class", "sg-tier-grid");
 
-            RenderTierCard(builder, 3, SolmeRex.Shared.Dtos.ProxyPrivacyTierDto.Development, "sg-tier-card--dev", "🔧", "#fb923c",
+            RenderTierCard(builder, 3, ProxyPrivacyTierDto.Development, "sg-tier-card--dev", "🔧", "#fb923c",
                 "<div><div class=\"sg-tier-name\" style=\"color:#fb923c;\">Development</div>" +
                 "<div style=\"font-size:11px;color:var(--ss-text-muted);margin-top:2px;\">Local &amp; test environments</div></div>",
                 "<ul class=\"sg-tier-rules\">" +
@@ -405,7 +405,7 @@ namespace SolmeRex.Panel.Components.Pages
                 "<li class=\"rule--enabled\"><span class=\"material-icons\">bug_report</span>Debug error pages</li>" +
                 "<li class=\"rule--disabled\"><span class=\"material-icons\">verified</span>No auto cert</li></ul>");
 
-            RenderTierCard(builder, 4, SolmeRex.Shared.Dtos.ProxyPrivacyTierDto.Staging, "sg-tier-card--staging", "🏗", "#a78bfa",
+            RenderTierCard(builder, 4, ProxyPrivacyTierDto.Staging, "sg-tier-card--staging", "🏗", "#a78bfa",
                 "<div><div class=\"sg-tier-name\" style=\"color:#a78bfa;\">Staging</div>" +
                 "<div style=\"font-size:11px;color:var(--ss-text-muted);margin-top:2px;\">Pre-production testing</div></div>",
                 "<ul class=\"sg-tier-rules\">" +
@@ -415,7 +415,7 @@ namespace SolmeRex.Panel.Components.Pages
                 "<li class=\"rule--disabled\"><span class=\"material-icons\">bug_report</span>Generic error pages</li>" +
                 "<li class=\"rule--warn\"><span class=\"material-icons\">verified</span>Self-signed ok</li></ul>");
 
-            RenderTierCard(builder, 5, SolmeRex.Shared.Dtos.ProxyPrivacyTierDto.Production, "sg-tier-card--prod", "🛡", "var(--ss-accent-500,#00BBFF)",
+            RenderTierCard(builder, 5, ProxyPrivacyTierDto.Production, "sg-tier-card--prod", "🛡", "var(--ss-accent-500,#00BBFF)",
                 "<div><div class=\"sg-tier-name\">Production</div>" +
                 "<div style=\"font-size:11px;color:var(--ss-text-muted);margin-top:2px;\">Live, public-facing services</div></div>",
                 "<ul class=\"sg-tier-rules\">" +
@@ -429,7 +429,7 @@ namespace SolmeRex.Panel.Components.Pages
             builder.CloseRegion();
         }
 
-        private void RenderTierCard(RenderTreeBuilder builder, int sequence, SolmeRex.Shared.Dtos.ProxyPrivacyTierDto tier,
+        private void RenderTierCard(RenderTreeBuilder builder, int sequence, ProxyPrivacyTierDto tier,
             string modifierClass, string icon, string checkColor, string infoMarkup, string rulesMarkup)
         {
             builder.OpenRegion(sequence);
@@ -552,7 +552,7 @@ namespace SolmeRex.Panel.Components.Pages
             builder.CloseElement();
             builder.CloseElement();
 
-            if (_tier == SolmeRex.Shared.Dtos.ProxyPrivacyTierDto.Production)
+            if (_tier == ProxyPrivacyTierDto.Production)
             {
                 builder.AddMarkupContent(32,
                     "<div class=\"sg-summary-row\"><span class=\"sg-summary-key\">Auto-provisions</span>" +
