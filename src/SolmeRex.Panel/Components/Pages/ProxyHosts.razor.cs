@@ -169,22 +169,22 @@ public class ProxyHosts : ComponentBase
                 {
                     items.OpenComponent<RadzenSelectBarItem>(106);
                     items.AddComponentParameter(107, "Text", "All");
-                    items.AddComponentParameter(108, "Value", (object)"all");
+                    items.AddComponentParameter(108, "Value", "all");
                     items.CloseComponent();
                     items.AddMarkupContent(109, "\n                ");
                     items.OpenComponent<RadzenSelectBarItem>(110);
                     items.AddComponentParameter(111, "Text", "Dev");
-                    items.AddComponentParameter(112, "Value", (object)"dev");
+                    items.AddComponentParameter(112, "Value", "dev");
                     items.CloseComponent();
                     items.AddMarkupContent(113, "\n                ");
                     items.OpenComponent<RadzenSelectBarItem>(114);
                     items.AddComponentParameter(115, "Text", "Staging");
-                    items.AddComponentParameter(116, "Value", (object)"staging");
+                    items.AddComponentParameter(116, "Value", "staging");
                     items.CloseComponent();
                     items.AddMarkupContent(117, "\n                ");
                     items.OpenComponent<RadzenSelectBarItem>(118);
                     items.AddComponentParameter(119, "Text", "Production");
-                    items.AddComponentParameter(120, "Value", (object)"prod");
+                    items.AddComponentParameter(120, "Value", "prod");
                     items.CloseComponent();
                 }));
                 filters.CloseComponent();
@@ -254,7 +254,7 @@ public class ProxyHosts : ComponentBase
 
             // ── Grid ────────────────────────────────────────────────
             page.OpenComponent<RadzenDataGrid<ProxyHostDto>>(158);
-            page.AddComponentParameter(159, "Data", (IEnumerable<ProxyHostDto>)_filtered);
+            page.AddComponentParameter(159, "Data", _filtered);
             page.AddComponentParameter(160, "AllowSorting", true);
             page.AddComponentParameter(161, "AllowFiltering", false);
             page.AddComponentParameter(162, "PageSize", 25);
