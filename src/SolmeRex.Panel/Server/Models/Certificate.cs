@@ -2,8 +2,6 @@ using System.Text.Json;
 
 namespace SolmeRex.Panel.Core.Entities;
 
-// Layer: Model
-
 /// <summary>
 /// Represents a Certificate entity
 /// </summary>
